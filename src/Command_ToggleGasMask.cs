@@ -1,6 +1,6 @@
 /*
- * Builds a command button with a fixed label, description and icon; its click only writes the
- * pawn's short label to the log and changes no apparel.
+ * Builds a command button with a fixed label, description and icon; its click writes the pawn's
+ * short label to the log and toggles the pawn's gas mask through GasMaskUtility.Toggle.
  */
 using Verse;
 
@@ -16,6 +16,7 @@ namespace EquipGasMasks
             action = delegate
             {
                 Verse.Log.Message("Toggled mask for " + pawn.LabelShort);
+                CompGasMaskToggle.GasMaskUtility.Toggle(pawn);
             };
         }
     }
