@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace Verse
 {
-    public static class Host
+    public static partial class Host
     {
         public static Vector2? Click;
         public static Thing Selected;
@@ -298,6 +298,7 @@ namespace RimWorld
         public Vector2 size;
         protected Pawn SelPawn => Host.Selected as Pawn;
         protected abstract void FillTab();
+        public string Label => Host.Keyed.TryGetValue(labelKey, out var s) ? s : labelKey;
         public void Draw() => FillTab();
     }
 }

@@ -10,20 +10,8 @@ using Xunit;
 
 public class ModStartTests
 {
-    static readonly string Dir = Path.Combine(Path.GetTempPath(), "egm-tests-" + Environment.ProcessId);
-    static readonly ModContentPack Content = new ModContentPack(Path.Combine(AppContext.BaseDirectory, "../../../.."));
-
-    static EquipGasMasksMod Start(bool logic)
-    {
-        Environment.SetEnvironmentVariable("GAME_CONFIG_DIR", Dir);
-        Directory.CreateDirectory(Dir);
-        File.WriteAllText(Path.Combine(Dir, "EquipGasMasksMod.xml"),
-            $"<SettingsBlock><enableMaskLogic>{logic}</enableMaskLogic></SettingsBlock>");
-        new Harmony("EquipGasMasks.Mod").UnpatchAll("EquipGasMasks.Mod");
-        Log.Lines.Clear();
-        return new EquipGasMasksMod(Content);
-    }
-
+    static readonly ModContentPack Content = Game.Content;
+    static EquipGasMasksMod Start(bool logic) => Game.Start(logic);
     static bool Patched => Harmony.GetPatchInfo(AccessTools.Method(typeof(Pawn), nameof(Pawn.GetGizmos)))?.Postfixes.Count > 0;
 
     [Fact]
