@@ -1,17 +1,14 @@
-using System;
-using System.IO;
 using EquipGasMasks;
 using HarmonyLib;
 using UnityEngine;
 using Verse;
 using Xunit;
+using static Game;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class ModStartTests
 {
-    static readonly ModContentPack Content = Game.Content;
-    static EquipGasMasksMod Start(bool logic) => Game.Start(logic);
     static bool Patched => Harmony.GetPatchInfo(AccessTools.Method(typeof(Pawn), nameof(Pawn.GetGizmos)))?.Postfixes.Count > 0;
 
     [Fact]
