@@ -61,6 +61,7 @@ for (string line; (line = Console.ReadLine()) != null;)
         case "tick":
             Host.Click = new Vector2(16, 16);
             pawn?.TickRare();
+            pawn?.DrawGUIOverlay();
             break;
         case "tab":
             Console.WriteLine("tab: " + tab.Label);

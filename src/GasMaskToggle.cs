@@ -1,6 +1,6 @@
 /*
- * A component for a pawn that, on each rare tick while the flag is on, looks for a carried gas
- * mask and, if it finds one, calls an image button drawn at the window origin. A click runs
+ * A component for a pawn that, on each GUI overlay pass while the flag is on, looks for a carried
+ * gas mask and, if it finds one, draws an image button at the window origin. A click runs
  * ToggleGasMask. That method drops a worn mask to the ground through the apparel tracker, or else
  * wears a carried mask and then removes it from the inventory. Every step is logged.
  */
@@ -25,14 +25,14 @@ namespace EquipGasMasks
             Verse.Log.Message("GasMaskToggle: PostExposeData called.");
         }
 
-        public override void CompTickRare()
+        public override void DrawGUIOverlay()
         {
             // The flag is checked before the base call, so nothing runs at all while the logic is
             // off.
             if (!EquipGasMasksMod.settings.enableMaskLogic)
                 return;
 
-            base.CompTickRare();
+            base.DrawGUIOverlay();
 
             if (!(parent is Pawn pawn))
             {
@@ -40,7 +40,7 @@ namespace EquipGasMasks
                 return;
             }
 
-            Verse.Log.Message("GasMaskToggle: CompTickRare called for pawn " + pawn.LabelShort);
+            Verse.Log.Message("GasMaskToggle: DrawGUIOverlay called for pawn " + pawn.LabelShort);
 
             // The button is offered only when a mask is carried, so a worn mask with no second
             // mask in inventory never reaches the toggle through this path.

@@ -13,6 +13,7 @@ namespace Verse
     public static partial class Host
     {
         public static Vector2? Click;
+        public static bool InGui;
         public static Thing Selected;
         public static readonly List<ModContentPack> Mods = new List<ModContentPack>();
         public static string ConfigDir => Environment.GetEnvironmentVariable("GAME_CONFIG_DIR") ?? "Config";
@@ -22,6 +23,10 @@ namespace Verse
             if (Click is Vector2 p && r.Contains(p)) { Click = null; return true; }
             return false;
         }
+
+        // Like the game's OnGUI: widgets work only inside it.
+        public static void OnGUI(Action draw) { InGui = true; try { draw(); } finally { InGui = false; } }
+        public static bool Gui() => InGui ? true : throw new ArgumentException("You can only call GUI functions from inside OnGUI.");
     }
 
     public static class Log
@@ -131,6 +136,7 @@ namespace Verse
         public virtual void Initialize(CompProperties props) { this.props = props; }
         public virtual void PostExposeData() { }
         public virtual void CompTickRare() { }
+        public virtual void DrawGUIOverlay() { }
         public virtual IEnumerable<Gizmo> CompGetGizmosExtra() { yield break; }
     }
 
@@ -165,6 +171,7 @@ namespace Verse
         public List<ThingComp> comps = new List<ThingComp>();
         public override void ExposeData() { foreach (var c in comps) c.PostExposeData(); }
         public void TickRare() { foreach (var c in comps) c.CompTickRare(); }
+        public void DrawGUIOverlay() => Host.OnGUI(() => { foreach (var c in comps) c.DrawGUIOverlay(); });
 
         public override IEnumerable<Gizmo> GetGizmos()
         {
@@ -282,14 +289,14 @@ namespace RimWorld
 
     public static class Widgets
     {
-        public static bool ButtonImage(Rect r, Texture2D tex, bool doMouseoverSound = true) => Host.TakeClick(r);
-        public static bool ButtonText(Rect r, string label) => Host.TakeClick(r);
+        public static bool ButtonImage(Rect r, Texture2D tex, bool doMouseoverSound = true) => Host.Gui() && Host.TakeClick(r);
+        public static bool ButtonText(Rect r, string label) => Host.Gui() && Host.TakeClick(r);
     }
 
     public static class TooltipHandler
     {
         public static readonly List<string> Tips = new List<string>();
-        public static void TipRegion(Rect r, string tip) => Tips.Add(tip);
+        public static void TipRegion(Rect r, string tip) { Host.Gui(); Tips.Add(tip); }
     }
 
     public abstract class ITab
@@ -299,6 +306,6 @@ namespace RimWorld
         protected Pawn SelPawn => Host.Selected as Pawn;
         protected abstract void FillTab();
         public string Label => Host.Keyed.TryGetValue(labelKey, out var s) ? s : labelKey;
-        public void Draw() => FillTab();
+        public void Draw() => Host.OnGUI(FillTab);
     }
 }

@@ -66,29 +66,30 @@ public class JobTests
     }
 
     [Fact]
-    public void RareTickButtonWearsCarriedOrDropsWorn()
+    public void OverlayButtonWearsCarriedOrDropsWorn()
     {
         Start(true);
         var p = Colonist(0, 2);
         Host.Click = new Vector2(16, 16);
         p.TickRare();
+        p.DrawGUIOverlay();
         Assert.NotNull(Worn(p));
         Assert.Contains("Toggle Gas Mask", TooltipHandler.Tips);
 
         var m = Worn(p);
         Host.Click = new Vector2(16, 16);
-        p.TickRare();
+        p.DrawGUIOverlay();
         Assert.Same(p.Map, m.Map);
         Assert.Empty(p.apparel.WornApparel);
 
         var none = Colonist(1, 0);
         Host.Click = new Vector2(16, 16);
-        none.TickRare();
+        none.DrawGUIOverlay();
         Assert.NotNull(Host.Click);
 
         EquipGasMasksMod.settings.enableMaskLogic = false;
         Log.Lines.Clear();
-        p.TickRare();
+        p.DrawGUIOverlay();
         Assert.Empty(Log.Lines);
     }
 
