@@ -39,9 +39,7 @@ namespace EquipGasMasks
                     // The mask leaves the worn list before the inventory add, so if the add fails
                     // nothing holds it until it is placed near the pawn.
                     pawn.apparel.Remove(existingMask);
-                    Thing thingMask = existingMask;
-                    bool success = pawn.inventory.innerContainer.TryAdd(thingMask, false);
-                    if (success)
+                    if (pawn.inventory.innerContainer.TryAdd(existingMask, false))
                     {
                         Messages.Message("Gas mask moved to inventory.", MessageTypeDefOf.TaskCompletion, true);
                     }
@@ -50,7 +48,7 @@ namespace EquipGasMasks
                         // Drop it on the ground
                         if (pawn.Map != null)
                         {
-                            GenPlace.TryPlaceThing(thingMask, pawn.Position, pawn.Map, ThingPlaceMode.Near);
+                            GenPlace.TryPlaceThing(existingMask, pawn.Position, pawn.Map, ThingPlaceMode.Near);
                         }
                         Messages.Message("Inventory full — gas mask dropped to ground.", MessageTypeDefOf.NegativeEvent, true);
                     }
@@ -61,16 +59,16 @@ namespace EquipGasMasks
 
                 // A first match that is not Apparel casts to null; with no carried mask the call
                 // ends without a message.
-                Apparel immask = pawn.inventory.innerContainer
+                Apparel carriedMask = pawn.inventory.innerContainer
                     .FirstOrDefault(t => t.def.defName == "Apparel_GasMask") as Apparel;
 
-                if (immask != null)
+                if (carriedMask != null)
                 {
-                    pawn.inventory.innerContainer.Remove(immask);
-                    pawn.apparel.Wear(immask, true, false);
+                    pawn.inventory.innerContainer.Remove(carriedMask);
+                    pawn.apparel.Wear(carriedMask, true, false);
                     // Marking it forced keeps outfit management from taking it off again; the null
                     // checks cover pawns without outfit tracking.
-                    pawn.outfits?.forcedHandler?.SetForced(immask, true);
+                    pawn.outfits?.forcedHandler?.SetForced(carriedMask, true);
                     Messages.Message("Gas mask equipped.", MessageTypeDefOf.TaskCompletion, true);
                 }
             }
