@@ -48,7 +48,7 @@ namespace EquipGasMasks
                 "If unchecked, disables all equip/unequip behavior and makes the mask act like normal clothing. Use this if you are experiencing mod conflicts"
             );
 
-            // ✅ Add note below the checkbox
+            // Note below the checkbox
             listing.Gap(6f);
             listing.Label("Note: Changing this setting requires restarting RimWorld to take effect.");
 
