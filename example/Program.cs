@@ -60,7 +60,6 @@ for (string line; (line = Console.ReadLine()) != null;)
             break;
         case "tick":
             Host.Click = new Vector2(16, 16);
-            pawn?.TickRare();
             pawn?.DrawGUIOverlay();
             break;
         case "tab":

@@ -135,7 +135,6 @@ namespace Verse
         public CompProperties props;
         public virtual void Initialize(CompProperties props) { this.props = props; }
         public virtual void PostExposeData() { }
-        public virtual void CompTickRare() { }
         public virtual void DrawGUIOverlay() { }
         public virtual IEnumerable<Gizmo> CompGetGizmosExtra() { yield break; }
     }
@@ -170,7 +169,6 @@ namespace Verse
     {
         public List<ThingComp> comps = new List<ThingComp>();
         public override void ExposeData() { foreach (var c in comps) c.PostExposeData(); }
-        public void TickRare() { foreach (var c in comps) c.CompTickRare(); }
         public void DrawGUIOverlay() => Host.OnGUI(() => { foreach (var c in comps) c.DrawGUIOverlay(); });
 
         public override IEnumerable<Gizmo> GetGizmos()

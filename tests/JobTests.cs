@@ -71,7 +71,6 @@ public class JobTests
         Start(true);
         var p = Colonist(0, 2);
         Host.Click = new Vector2(16, 16);
-        p.TickRare();
         p.DrawGUIOverlay();
         Assert.NotNull(Worn(p));
         Assert.Contains("Toggle Gas Mask", TooltipHandler.Tips);
